@@ -1,0 +1,28 @@
+using FishNet.Object;
+using FishNet.Connection;
+using UnityEngine;
+
+public class CameraSwitch : MonoBehaviour
+{
+
+    [SerializeField] private GameObject cam1;
+    [SerializeField] private GameObject cam2;
+
+    void Start()
+    {
+        if(MainMenuManager.GetLobbyCount() == 1)
+        {
+            cam1.SetActive(true);
+        }
+        else
+        {
+            cam2.SetActive(true);
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}
