@@ -74,12 +74,12 @@ public class Board : NetworkBehaviour
             for (int x = 0; x < iteration; x++) 
             {
                 float offset = (z % 2) / 2.0f + x;
+                thisVec.Set(resetVec.x + offset/_scaleFactor, resetVec.y, tilePosz * z + resetVec.z);
                 GameObject tile = GameObject.Instantiate(_tilePrefab, thisVec, Quaternion.identity);
                 
                 Debug.Log($"Spawned character {tile}");
                 Tile spawnedTile = tile.GetComponent<Tile>();
                 Debug.Log($"Spawned tile {spawnedTile}");
-                thisVec.Set(resetVec.x + offset/_scaleFactor, resetVec.y, tilePosz * z + resetVec.z);
                 BootstrapNetworkManager.SpawnObj(tile);
                 ClientStoreTile(spawnedTile, x, z, thisVec, lastRow, thisRow);
                 spawnedTile.name = string.Format("Tile {0} {1}", x, z);
