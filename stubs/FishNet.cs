@@ -21,7 +21,6 @@ namespace FishNet.Connection
 {
     public class NetworkConnection
     {
-        public int ClientId;
     }
 }
 
