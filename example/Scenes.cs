@@ -43,8 +43,9 @@ public static class Scenes
     static void Game()
     {
         GameObject tile = Make("Tile", null, typeof(Tile));
-        Make("Highlight", tile).SetActive(false);
-        Set(tile.GetComponent<Tile>(), "highlight", tile.transform.Find("Highlight").gameObject);
+        GameObject highlight = Make("Highlight", tile);
+        highlight.SetActive(false);
+        Set(tile.GetComponent<Tile>(), "highlight", highlight);
         Set(tile.GetComponent<Tile>(), "piecePrefab", Make("Piece", null, typeof(GamePiece), typeof(Animator), typeof(Rigidbody), typeof(CharacterController)));
         GameObject board = Make("Board", null, typeof(Board));
         Set(board.GetComponent<Board>(), "_tilePrefab", tile);
