@@ -35,8 +35,8 @@ public class Board : NetworkBehaviour
         filler[iteration-1] = 1;
         for (int i = 0; i < iteration/2; i++)
         {
-            int[] newArr = new int[32];
-            int[] newArr1 = new int[32];
+            int[] newArr = new int[iteration];
+            int[] newArr1 = new int[iteration];
             filler.CopyTo(newArr);
             filler.CopyTo(newArr1);
             newArr[i] = 1;

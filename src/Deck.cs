@@ -44,6 +44,10 @@ public class Deck : MonoBehaviour
     public static Card DrawCard(int index)
     {
         Debug.Log(string.Format("Index:{0}, Count:{1}", index, inst._cards.Count)); 
+        if (inst._cards.Count == 0)
+        {
+            return null;
+        }
         Card answer = inst._cards[(index % inst._cards.Count)];
         inst._cards.RemoveAt((index % inst._cards.Count));
         return answer;

@@ -39,9 +39,9 @@ public class GameManager : NetworkBehaviour
 
     private Dictionary<Tile, int> _reachableTiles = null;
 
-    private Dictionary<GamePiece, int> _PlayerMvmt = null;
+    private Dictionary<GamePiece, int> _PlayerMvmt = new();
 
-    private List<GamePiece> ToRestor;
+    private List<GamePiece> ToRestor = new();
     
     private void DoDelayAction(float delayTime)
     {
@@ -52,7 +52,7 @@ public class GameManager : NetworkBehaviour
     IEnumerator DelayAction(float delayTime)
     {
         yield return new WaitForSeconds(delayTime);
-        ChangeState(_previousPlayerTurn);
+        _gameState.Value = _previousPlayerTurn;
     }
 
 
@@ -61,7 +61,7 @@ public class GameManager : NetworkBehaviour
     private Vector3 _targetPoint = new();
     
     
-    private int _spawnsLeft = 2;
+    private SyncVar<int> _spawnsLeft = new(2);
     
     
     private SyncVar<GameState> _gameState = new(new SyncTypeSettings(1f));
@@ -105,7 +105,6 @@ public class GameManager : NetworkBehaviour
     public static void DrawCard(PlayerController player)
     {
         instance.DrawCardServer(player);
-        player.AddCardToHand(instance._drawnCards[^1]);
     }
 
     public static void BuildDeckCall()
@@ -118,9 +117,14 @@ public class GameManager : NetworkBehaviour
         
         
         //Generate a random number between 1 and 52, and apply the number to the card
+        Card drawnCard = Deck.DrawCard((int)MathUtil.Floor(UnityEngine.Random.Range(1f, 52f)));
+        if (drawnCard == null)
+        {
+            return;
+        }
         GameObject sent = 
                 Instantiate(
-                    Deck.DrawCard((int)MathUtil.Floor(UnityEngine.Random.Range(1f, 52f))).GameObject(), 
+                    drawnCard.GameObject(), 
                     new Vector3(0,9.2f, 0), 
                     Quaternion.Euler(new Vector3(90, 0, 0)));
         
@@ -150,6 +154,10 @@ public class GameManager : NetworkBehaviour
             _drawnCards = new List<Card>();
         }
         _drawnCards.Add(drawn.GetComponent<Card>());
+        if (player.IsOwner)
+        {
+            player.AddCardToHand(drawn.GetComponent<Card>());
+        }
     }
     
     public static void PlayerMoved(GamePiece gamer, int mvmtLeft)
@@ -165,7 +173,7 @@ public class GameManager : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     private void PlayerSpawnServer()
     {
-        _spawnsLeft--;
+        _spawnsLeft.Value--;
     }
     
     public static void EndTurn()
@@ -251,10 +259,10 @@ public class GameManager : NetworkBehaviour
             else
             {
                 Debug.Log("spawns");
-                Debug.Log("Spawns Left: " + instance._spawnsLeft);
+                Debug.Log("Spawns Left: " + instance._spawnsLeft.Value);
                 
                 //Spawn only via plains
-                if (instance._spawnsLeft > 0 && clickedTile.GetType() != Tile.TileType.ROCK)
+                if (instance._spawnsLeft.Value > 0 && clickedTile.GetType() != Tile.TileType.ROCK)
                 {
                     clickedTile.SpawnAPeice();
                     PlayerSpawned();
@@ -424,7 +432,10 @@ public class GameManager : NetworkBehaviour
         GameState old = _gameState.Value;
         _gameState.Value = newState;
         
-        _PlayerMvmt = new Dictionary<GamePiece, int>();
+        if (newState != GameState.GameWaiting)
+        {
+            _PlayerMvmt = new Dictionary<GamePiece, int>();
+        }
         
         
         switch (newState)
@@ -455,14 +466,14 @@ public class GameManager : NetworkBehaviour
 
     private void StartPlayer1Turn()
     {
-        _spawnsLeft = spawnsPerTurn;
+        _spawnsLeft.Value = spawnsPerTurn;
         _previousPlayerTurn = GameState.Player1Turn;
     }
     
     
     private void StartPlayer2Turn()
     {
-        _spawnsLeft = spawnsPerTurn;
+        _spawnsLeft.Value = spawnsPerTurn;
         _previousPlayerTurn = GameState.Player2Turn;
     }
     

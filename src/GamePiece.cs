@@ -39,7 +39,7 @@ public class GamePiece : NetworkBehaviour
     private void OnCollisionEnter(Collision collisionInfo) {
         if (collisionInfo.relativeVelocity.magnitude > 5f && collisionInfo.gameObject.TryGetComponent<GamePiece>(out _collided) && GameManager.IsMyTurn(MainMenuManager.GetLobbyCount())) {
             _originPos = _collided.GetOriginPosition();
-            _collided.transform.rotation.Set(180f, 0f, 0f, 0f);
+            _collided.transform.rotation = new Quaternion(180f, 0f, 0f, 0f);
         }
     }
 

@@ -50,6 +50,7 @@ public class OrbitCamera : MonoBehaviour
 
         if (Input.mouseScrollDelta.magnitude != 0) {
             distance -= Input.mouseScrollDelta.y * 0.1f;
+            distance = Mathf.Clamp(distance, 1f, 20f);
         }
 
         if (Input.GetAxis("Horizontal") != 0 || Input.GetAxis("Vertical") != 0) {
@@ -114,7 +115,7 @@ public class OrbitCamera : MonoBehaviour
 
     public void MoveTarget(Vector3 targetPoint) {
         float distance = Vector3.Distance(targetPoint, focusPoint);
-        float t = 1f;
+        float t = 0f;
         focusPoint = Vector3.Lerp(
             targetPoint, focusPoint, t
         );

@@ -73,6 +73,9 @@ public class JobTests : GameTest
         Run("draw");
         Assert.Equal(3, Find<Deck>()._cards.Count);
         Assert.Equal(2, Cards());
+        Run("draw", "draw", "draw", "draw");
+        Assert.Empty(Find<Deck>()._cards);
+        Assert.Equal(5, Cards());
     }
 
     [Fact]
@@ -203,6 +206,8 @@ public class RuleTests : GameTest
         Run("join Ann", "play", "start", "click 1 0");
         Assert.Null(TileAt(1, 0).GetOccupied());
         Run("click 2 2", "click 3 2", "click 4 2");
+        Assert.Null(TileAt(4, 2).GetOccupied());
+        Run("click 2 2", "click 3 2", "wait 3", "click 2 2", "click 4 2");
         Assert.Null(TileAt(4, 2).GetOccupied());
     }
 
