@@ -12,7 +12,6 @@ using GameKit.Dependencies.Utilities;
 using TMPro;
 using Unity.VisualScripting;
 using UnityEngine;
-using MathUtil = System.Math;
 public class GameManager : NetworkBehaviour
 {
     [System.Serializable]
@@ -117,7 +116,7 @@ public class GameManager : NetworkBehaviour
         
         
         //Generate a random number between 1 and 52, and apply the number to the card
-        Card drawnCard = Deck.DrawCard((int)MathUtil.Floor(UnityEngine.Random.Range(1f, 52f)));
+        Card drawnCard = Deck.DrawCard((int)Math.Floor(UnityEngine.Random.Range(1f, 52f)));
         if (drawnCard == null)
         {
             return;
