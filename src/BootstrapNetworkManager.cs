@@ -35,9 +35,9 @@ public class BootstrapNetworkManager : NetworkBehaviour
         return instance.turnIndex.Value;
     }
 
-    public static void PlayerJoined(string playerMame) {
+    public static void PlayerJoined(string playerName) {
         Debug.Log("PLAYERJOINEDMSG");
-        instance.PlayerJoinedServerMsg(playerMame);
+        instance.PlayerJoinedServerMsg(playerName);
     }
 
     public static void TakeTurn() {

@@ -40,7 +40,7 @@ public class GameManager : NetworkBehaviour
 
     private Dictionary<GamePiece, int> _PlayerMvmt = new();
 
-    private List<GamePiece> ToRestor = new();
+    private List<GamePiece> _toRestore = new();
     
     private void DoDelayAction(float delayTime)
     {
@@ -159,9 +159,9 @@ public class GameManager : NetworkBehaviour
         }
     }
     
-    public static void PlayerMoved(GamePiece gamer, int mvmtLeft)
+    public static void PlayerMoved(GamePiece piece, int mvmtLeft)
     {
-        instance.PlayerMovedServer(gamer, mvmtLeft);
+        instance.PlayerMovedServer(piece, mvmtLeft);
     }
 
     public static void PlayerSpawned()
@@ -186,9 +186,9 @@ public class GameManager : NetworkBehaviour
         instance.ChangeState(GameState.RoundEnd);
     }
     [ServerRpc(RequireOwnership = false)]
-    private void PlayerMovedServer(GamePiece gamer, int mvmtLeft)
+    private void PlayerMovedServer(GamePiece piece, int mvmtLeft)
     {
-        _PlayerMvmt[gamer] = mvmtLeft;
+        _PlayerMvmt[piece] = mvmtLeft;
     }
     
     private void UnfocusTiles()
@@ -263,7 +263,7 @@ public class GameManager : NetworkBehaviour
                 //Spawn only via plains
                 if (instance._spawnsLeft.Value > 0 && clickedTile.GetType() != Tile.TileType.ROCK)
                 {
-                    clickedTile.SpawnAPeice();
+                    clickedTile.SpawnAPiece();
                     PlayerSpawned();
                 }
             }
@@ -302,7 +302,7 @@ public class GameManager : NetworkBehaviour
                 
                 GamePiece main = instance._selected.GetComponent<GamePiece>();
 
-                instance.ToRestor = new List<GamePiece>() { main, other };
+                instance._toRestore = new List<GamePiece>() { main, other };
                 other.SaveOrigin();
                 main.SaveOrigin();
                 
@@ -543,7 +543,7 @@ public class GameManager : NetworkBehaviour
         
         if (oldState == GameState.GameWaiting)
         {
-            foreach (var toReturn in ToRestor)
+            foreach (var toReturn in _toRestore)
             {
                 Debug.Log("Restoring " + toReturn.name);
                 MoveRPC(

@@ -79,7 +79,7 @@ public class Tile : NetworkBehaviour
         highlight.SetActive(false);
     }
 
-    public void SpawnAPeice()
+    public void SpawnAPiece()
     {
         GameObject piece = Instantiate(piecePrefab, transform.position, Quaternion.identity);
         BootstrapNetworkManager.SpawnObj(piece);
