@@ -114,7 +114,6 @@ public class OrbitCamera : MonoBehaviour
     }
 
     public void MoveTarget(Vector3 targetPoint) {
-        float distance = Vector3.Distance(targetPoint, focusPoint);
         float t = 0f;
         focusPoint = Vector3.Lerp(
             targetPoint, focusPoint, t
